@@ -11,14 +11,14 @@ namespace KNmLiqct.Tests {
             host.Abort();
         }
 
-        private LiquidationClient.KNmLiqct ConectaYReinicia(string usuario) {
-            var server = new LiquidationClient.KNmLiqct();
-            server.Set_Appserver("localhost", "8742");
-            object dataOut;
-            string error;
-            server.ProgramLogin(new object[] { usuario }, out dataOut, out error);
+        private void ReiniciaHost() {
             host.Abort();
             host = KNmLiqctWCF.Program.AbrirHost(8742);
+        }
+
+        private LiquidationClient.KNmLiqct ConectaYReinicia(string usuario) {
+            var server = TrabajosTests.Conecta("8742", usuario);
+            ReiniciaHost();
             return server;
         }
 
@@ -31,8 +31,7 @@ namespace KNmLiqct.Tests {
             Assert.Null(server.AS_GetRecords("dspEmpleados", -1, out recsOut, 0, "", ref pars, ref ownerData));
             Assert.Equal(2, recsOut);
 
-            host.Abort();
-            host = KNmLiqctWCF.Program.AbrirHost(8742);
+            ReiniciaHost();
             Assert.Equal(1, server.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         }
 

@@ -1,4 +1,3 @@
-using LiquidationClient;
 using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
@@ -12,9 +11,9 @@ namespace KNmLiqct.Tests {
             host.Abort();
         }
 
-        private LiquidationClient.KNmLiqct Conecta(string usuario = "admin") {
+        internal static LiquidationClient.KNmLiqct Conecta(string port, string usuario) {
             var server = new LiquidationClient.KNmLiqct();
-            server.Set_Appserver("localhost", "8741");
+            server.Set_Appserver("localhost", port);
             object dataOut;
             string error;
             server.ProgramLogin(new object[] { usuario }, out dataOut, out error);
@@ -36,7 +35,7 @@ namespace KNmLiqct.Tests {
 
         [Fact]
         public void Midas_EscribeYLee() {
-            var server = Conecta();
+            var server = Conecta("8741", "admin");
             byte[] delta = { 0x96, 0x19, 0xE0, 0xBD };
             int errorCount, recsOut;
             object ownerData = "", pars = new object[] { 1, "a" };
@@ -57,7 +56,7 @@ namespace KNmLiqct.Tests {
 
         [Fact]
         public void LlamadasConDatos_DevuelvenSuRespuesta() {
-            var server = Conecta();
+            var server = Conecta("8741", "admin");
             object dataOut;
             string error;
             Assert.Equal(2, server.Generic(new object[] { "a", 1 }, out dataOut));
@@ -72,7 +71,7 @@ namespace KNmLiqct.Tests {
 
         [Fact]
         public void FechaEmpresaYSalidas_Completan() {
-            var server = Conecta();
+            var server = Conecta("8741", "admin");
             Assert.True(Math.Abs((server.BuscarFechaServidor() - DateTime.Now).TotalMinutes) < 1);
             server.AsignaEmpresa(new object[] { "420" });
             server.ActualizarSalidas("NM001");
@@ -80,7 +79,7 @@ namespace KNmLiqct.Tests {
 
         [Fact]
         public void Dispose_CierraLaSesion() {
-            var server = Conecta();
+            var server = Conecta("8741", "admin");
             server.Dispose();
             object dataOut;
             var ex = Assert.Throws<COMException>(() => server.Generic(new object[] { 1 }, out dataOut));
@@ -89,14 +88,14 @@ namespace KNmLiqct.Tests {
 
         [Fact]
         public void FalloDelServidor_LlegaComoCOMException() {
-            var server = Conecta("");
+            var server = Conecta("8741", "");
             var ex = Assert.Throws<COMException>(() => server.BuscarFechaServidor());
             Assert.Equal("La sesion no ha sido iniciada", ex.Message);
         }
 
         [Fact]
         public void DBNull_VaComoUnItemVacio() {
-            var server = Conecta();
+            var server = Conecta("8741", "admin");
             object dataOut;
             Assert.Equal(1, server.Generic(DBNull.Value, out dataOut));
             Assert.Equal(new object[] { "" }, (object[])dataOut);
