@@ -13,7 +13,7 @@ namespace LiquidationClient {
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     [System.Runtime.InteropServices.GuidAttribute("70BC74B7-D0FA-46E6-B90A-37070655FE3A")]
     public interface ILiquidationProxy {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
@@ -55,7 +55,7 @@ namespace LiquidationClient {
         /// Este metodo reinicializa el enpoint de conexion con los datos de la ultima conexion y vuelve a iniciar sesion
         /// </summary>
         private void InicializaServer() {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -63,10 +63,10 @@ namespace LiquidationClient {
         /// <summary>
         /// Este metodo crea el enpoint de conexion en tiempo de ejecucion con datos pasados por parametro
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB) {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<ILiquidationWcf>(valueA, valueB).Channel;
+        public void Set_Appserver(string host, string port) {
+            g_host = host;
+            g_port = port;
+            com = new ServiceWrapper<ILiquidationWcf>(host, port).Channel;
         }
 
         /// <summary>
@@ -206,8 +206,8 @@ namespace LiquidationClient {
         private object g_data_in = null;
         private object g_data_out = null;
         private string g_Txterror = null;
-        private string g_valueA = null;
-        private string g_valueB = null;
+        private string g_host = null;
+        private string g_port = null;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError) {
