@@ -127,14 +127,12 @@ namespace LiquidationClient {
                 pars[0] = "";
             }
             try {
-                var val = com.AS_DataRequest(ProviderName, pars);
-                return val;
+                return com.AS_DataRequest(ProviderName, pars);
             } catch (FaultException ex) {
                 throw new COMException(ex.Message);
             } catch (CommunicationException ex) {
                 InicializaServer();
-                var val = com.AS_DataRequest(ProviderName, pars);
-                return val;
+                return com.AS_DataRequest(ProviderName, pars);
             } catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
             } catch (Exception ex) {
@@ -143,14 +141,12 @@ namespace LiquidationClient {
         }
         public object AS_GetProviderNames() {
             try {
-                var val = com.AS_GetProviderNames();
-                return val;
+                return com.AS_GetProviderNames();
             } catch (FaultException ex) {
                 throw new COMException(ex.Message);
             } catch (CommunicationException ex) {
                 InicializaServer();
-                var val = com.AS_GetProviderNames();
-                return val;
+                return com.AS_GetProviderNames();
             } catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
             } catch (Exception ex) {
@@ -159,14 +155,12 @@ namespace LiquidationClient {
         }
         public object AS_GetParams(string ProviderName, ref object OwnerData) {
             try {
-                var val = com.AS_GetParams(ProviderName, ref OwnerData);
-                return val;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             } catch (FaultException ex) {
                 throw new COMException(ex.Message);
             } catch (CommunicationException ex) {
                 InicializaServer();
-                var val = com.AS_GetParams(ProviderName, ref OwnerData);
-                return val;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             } catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
             } catch (Exception ex) {
@@ -175,14 +169,12 @@ namespace LiquidationClient {
         }
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData) {
             try {
-                var val = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return val;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             } catch (FaultException ex) {
                 throw new COMException(ex.Message);
             } catch (CommunicationException ex) {
                 InicializaServer();
-                var val = com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
-                return val;
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             } catch (TimeoutException ex) {
                 throw new COMException(ex.GetType().FullName + Message);
             } catch (Exception ex) {
@@ -260,8 +252,7 @@ namespace LiquidationClient {
         public DateTime BuscarFechaServidor() {
             try {
 
-                var val = com.BuscarFechaServidor();
-                return val;
+                return com.BuscarFechaServidor();
 
             } catch (FaultException ex) {
                 throw new COMException(ex.Message);
@@ -331,9 +322,7 @@ namespace LiquidationClient {
             try
             {
                 object[] pars = (object[])pDataIN;
-                int liReturn = com.GenerarRMT(pars);
-
-                return liReturn;
+                return com.GenerarRMT(pars);
 
             }
             catch (FaultException ex)
