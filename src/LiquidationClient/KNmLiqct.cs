@@ -2,10 +2,8 @@ using KactusDiscovery;
 using LiquidationClient.ServiceReference;
 using Midas;
 using System;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using System.ServiceModel.Configuration;
 
 namespace LiquidationClient {
     #region INTERFACE

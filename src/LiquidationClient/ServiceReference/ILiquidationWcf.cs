@@ -1,7 +1,5 @@
 using System;
 using System.ServiceModel;
-using Midas;
-using KactusDiscovery;
 
 namespace LiquidationClient.ServiceReference
 {    
@@ -31,7 +29,7 @@ namespace LiquidationClient.ServiceReference
         void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData);
         [OperationContract(Action = "http://kactus/IKNmLiqctWCF/ProgramLogin", ReplyAction = "http://kactus/IKNmLiqctWCF/ProgramLoginResponse")]
         [ServiceKnownType(typeof(object[]))]
-        new int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError);
+        int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError);
         [OperationContract(Action = "http://kactus/IKNmLiqctWCF/Generic", ReplyAction = "http://kactus/IKNmLiqctWCF/GenericResponse")]
         [ServiceKnownType(typeof(object[]))]
         int Generic(object[] pDataIN, out object[] pDataOUT);
@@ -41,7 +39,7 @@ namespace LiquidationClient.ServiceReference
         void ActualizarSalidas(string pStCodProg);
         [OperationContract(Action = "http://kactus/IKNmLiqctWCF/BuscarPathProgramaArreglo", ReplyAction = "http://kactus/IKNmLiqctWCF/BuscarPathProgramaArregloResponse")]
         [ServiceKnownType(typeof(object[]))]
-        new void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams,
+        void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams,
                                         string pStTipUsua, string pStCodUsua,
                                         out  object[] pDataOUT);
         [OperationContract(Action = "http://kactus/IKNmLiqctWCF/GenerarRMT", ReplyAction = "http://kactus/IKNmLiqctWCF/GenerarRMTResponse")]
